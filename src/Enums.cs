@@ -277,5 +277,6 @@ namespace TNM_Staging
         OneD = 0,
         TwoD = 1,
         StageD = 2,
+        Code = 3,
     }
 }

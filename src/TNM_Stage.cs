@@ -71,10 +71,10 @@ namespace TNM_Staging
                     TNMSchema schema = (TNMSchema)ser.ReadObject(reader, true);
                     foreach (TNMTable table in schema.Tables)
                     {
-                        // Only tables whose role lies in the EXTENT_OF_TUMOR..LYMPH_NODE_SITE
-                        // range, or is EXTRA, can supply intermediate variables. This depends on
-                        // the declared order of TNMTableRole.
-                        if ((int)table.Role >= (int)TNMTableRole.EXTENT_OF_TUMOR && (int)table.Role <= (int)TNMTableRole.LYMPH_NODE_SITE || table.Role == TNMTableRole.EXTRA)
+                        // Only tables whose role lies in the SSF1..SSF25 range, or is EXTRA, can
+                        // supply intermediate variables. This depends on the declared order of
+                        // TNMTableRole.
+                        if ((int)table.Role >= (int)TNMTableRole.SSF1 && (int)table.Role <= (int)TNMTableRole.SSF25 || table.Role == TNMTableRole.EXTRA)
                         {
                             foreach (TNMTableColumn column in table.Columns)
                             {
@@ -480,10 +480,10 @@ namespace TNM_Staging
             // CalculateSingleStage always resets this flag to false, so the pathologic pass runs
             // after every clinical pass.
             bool bothStagesCalced = false;
-            clinicalError = CalculateSingleStage(ref dc, schemaNumber, (int)StageMode.CLINICAL, ref bothStagesCalced);
+            clinicalError = CalculateSingleStage(ref dc, schemaNumber, (int)DiagnosisMode.Clinical, ref bothStagesCalced);
             if (!bothStagesCalced)
             {
-                pathologicError = CalculateSingleStage(ref dc, schemaNumber, (int)StageMode.PATHOLOGIC, ref bothStagesCalced);
+                pathologicError = CalculateSingleStage(ref dc, schemaNumber, (int)DiagnosisMode.Pathologic, ref bothStagesCalced);
             }
             // This reports only schema selection, which is OK by now. Stage outcomes come back
             // through clinicalError and pathologicError.
@@ -495,7 +495,7 @@ namespace TNM_Staging
         /// </summary>
         /// <param name="dc">The Datacard object containing the input for staging (all of the data for the case)</param>
         /// <param name="schemaNumber">An integer giving the index of the schema to use</param>
-        /// <param name="stageMode">A value of StageMode.CLINICAL or StageMode.PATHOLOGIC that determines which stage will be calculated</param>
+        /// <param name="stageMode">A value of DiagnosisMode.Clinical or DiagnosisMode.Pathologic that determines which stage will be calculated</param>
         /// <param name="bothStagesCalced">A boolean reference which is set to true if both clinical and pathologic stage groups were successfully calculated</param>
         /// <returns>An ErrorCode giving the result of the operation</returns>
         private ErrorCode CalculateSingleStage(ref Datacard dc, int schemaNumber, int stageMode, ref bool bothStagesCalced)
@@ -521,13 +521,13 @@ namespace TNM_Staging
             
                 // This relies on each schema storing its first six tables in the order clinical T,
                 // pathologic T, clinical N, pathologic N, clinical M, pathologic M.
-                if (stageMode == (int)StageMode.CLINICAL)
+                if (stageMode == (int)DiagnosisMode.Clinical)
                 {
                     t_tableIndex = 0;
                     n_tableIndex = 2;
                     m_tableIndex = 4;
                 }
-                else if (stageMode == (int)StageMode.PATHOLOGIC)
+                else if (stageMode == (int)DiagnosisMode.Pathologic)
                 {
                     t_tableIndex = 1;
                     n_tableIndex = 3;
@@ -544,18 +544,18 @@ namespace TNM_Staging
                 }
 
                 // When T, N and M are all "88", the stage is "88" as well, with no table lookup.
-                if (stageMode == (int)StageMode.CLINICAL && clin_t_storage == "88" && clin_n_storage == "88" && clin_m_storage == "88")
+                if (stageMode == (int)DiagnosisMode.Clinical && clin_t_storage == "88" && clin_n_storage == "88" && clin_m_storage == "88")
                 {
                     dc.derived_clinical_stage = "88  ";
                     return ErrorCode.OK;
                 }
-                if (stageMode == (int)StageMode.PATHOLOGIC && path_t_storage == "88" && path_n_storage == "88" && path_m_storage == "88")
+                if (stageMode == (int)DiagnosisMode.Pathologic && path_t_storage == "88" && path_n_storage == "88" && path_m_storage == "88")
                 {
                     dc.derived_path_stage = "88  ";
                     return ErrorCode.OK;
                 }
 
-                if (stageMode == (int)StageMode.PATHOLOGIC)
+                if (stageMode == (int)DiagnosisMode.Pathologic)
                 {
                     // Descriptors 4 and 6 stop pathologic derivation and return
                     // STAGE_GROUP_YP_NOT_REPORTABLE. The derived pathologic field stays blank.
@@ -569,7 +569,7 @@ namespace TNM_Staging
                 // or N is borrowed from clinical with a leading "c" turned into "p". For example,
                 // clinical T "c2" becomes pathologic T "p2". Missing pathologic M takes clinical
                 // M. This applies only when pathologic M is missing or itself starts "p1".
-                if (stageMode == (int)StageMode.PATHOLOGIC && clin_m_storage.StartsWith("p1") && clin_t_storage != "" && clin_n_storage != "")
+                if (stageMode == (int)DiagnosisMode.Pathologic && clin_m_storage.StartsWith("p1") && clin_t_storage != "" && clin_n_storage != "")
                 {
                     if (path_t_storage == "" || path_n_storage == "")
                     {
@@ -601,7 +601,7 @@ namespace TNM_Staging
 
                 // This runs after the borrowing above. Pathologic T or N that is still missing
                 // under M "p1…" becomes "pX" so the table lookups can succeed.
-                if (stageMode == (int)StageMode.PATHOLOGIC && path_m_storage.StartsWith("p1"))
+                if (stageMode == (int)DiagnosisMode.Pathologic && path_m_storage.StartsWith("p1"))
                 {
                     if (path_t_storage == "" || path_n_storage == "")
                     {
@@ -615,7 +615,7 @@ namespace TNM_Staging
                         }
                     }
                 }
-                else if (stageMode == (int)StageMode.CLINICAL)
+                else if (stageMode == (int)DiagnosisMode.Clinical)
                 {
                     // Clinical T or N missing under clinical M "c1…" or "p1…" becomes "cX".
                     if (clin_m_storage.StartsWith("c1") || clin_m_storage.StartsWith("p1"))
@@ -635,13 +635,13 @@ namespace TNM_Staging
                 }
 
                 string t = "", n = "", m = "";
-                if (stageMode == (int)StageMode.CLINICAL)
+                if (stageMode == (int)DiagnosisMode.Clinical)
                 {
                     t = clin_t_storage;
                     n = clin_n_storage;
                     m = clin_m_storage;
                 }
-                else if (stageMode == (int)StageMode.PATHOLOGIC)
+                else if (stageMode == (int)DiagnosisMode.Pathologic)
                 {
                     t = path_t_storage;
                     n = path_n_storage;
@@ -684,7 +684,7 @@ namespace TNM_Staging
                     int.TryParse(age_str, out age);
                     if (age == 999)
                     {   // unknown age
-                        if (stageMode == (int)StageMode.CLINICAL)
+                        if (stageMode == (int)DiagnosisMode.Clinical)
                         {
                             dc.derived_clinical_stage = "99  ";
                         }
@@ -777,11 +777,11 @@ namespace TNM_Staging
                 retval = get_stage_group_value(ref dc, schemaNumber, ref stageTable, stageMode, t_value, n_value, m_value, out stage_value);
                 // get_stage_group_value writes the field only on success, so this pads either a
                 // found group such as "3" to "3   " or the four-blank starting value.
-                if (stageMode == (int)StageMode.CLINICAL)
+                if (stageMode == (int)DiagnosisMode.Clinical)
                 {
                     dc.derived_clinical_stage = dc.derived_clinical_stage.PadRight(4);
                 }
-                else if (stageMode == (int)StageMode.PATHOLOGIC)
+                else if (stageMode == (int)DiagnosisMode.Pathologic)
                 {
                     dc.derived_path_stage = dc.derived_path_stage.PadRight(4);
                 }
@@ -805,7 +805,7 @@ namespace TNM_Staging
         /// <param name="t_storage_value">The input storage code</param>
         /// <param name="schemaIndex">An index referring to the schema to use</param>
         /// <param name="tableIndex">An index referring to the table to use (clinical or pathologic)</param>
-        /// <param name="stageMode">A value of StageMode.CLINICAL or StageMode.PATHOLOGIC that determines which T conversion will be performed</param>
+        /// <param name="stageMode">A value of DiagnosisMode.Clinical or DiagnosisMode.Pathologic that determines which T conversion will be performed</param>
         /// <param name="t_index">Returns the row index of the T value in the table</param>
         /// <param name="t_value">Returns the corresponding display code</param>
         /// <returns>An ErrorCode giving the result of the operation</returns>
@@ -831,7 +831,7 @@ namespace TNM_Staging
             t_index = table.Lookup(t_storage_value, ref t_value);
             if (t_index < 0)
             {
-                if (stageMode == (int)StageMode.CLINICAL) 
+                if (stageMode == (int)DiagnosisMode.Clinical) 
                 { 
                     return ErrorCode.INVALID_CLINICAL_T; 
                 }
@@ -849,7 +849,7 @@ namespace TNM_Staging
         /// <param name="n_storage_value">The input storage code</param>
         /// <param name="schemaIndex">An index referring to the schema to use</param>
         /// <param name="tableIndex">An index referring to the table to use (clinical or pathologic)</param>
-        /// <param name="stageMode">A value of StageMode.CLINICAL or StageMode.PATHOLOGIC that determines which N conversion will be performed</param>
+        /// <param name="stageMode">A value of DiagnosisMode.Clinical or DiagnosisMode.Pathologic that determines which N conversion will be performed</param>
         /// <param name="n_index">Returns the row index of the N value in the table</param>
         /// <param name="n_value">Returns the corresponding display code</param>
         /// <returns>An ErrorCode giving the result of the operation</returns>
@@ -874,7 +874,7 @@ namespace TNM_Staging
             n_index = table.Lookup(n_storage_value, ref n_value);
             if (n_index < 0)
             {
-                if (stageMode == (int)StageMode.CLINICAL) 
+                if (stageMode == (int)DiagnosisMode.Clinical) 
                 { 
                     return ErrorCode.INVALID_CLINICAL_N; 
                 }
@@ -892,7 +892,7 @@ namespace TNM_Staging
         /// <param name="m_storage_value">The input storage code</param>
         /// <param name="schemaIndex">An index referring to the schema to use</param>
         /// <param name="tableIndex">An index referring to the table to use (clinical or pathologic)</param>
-        /// <param name="stageMode">A value of StageMode.CLINICAL or StageMode.PATHOLOGIC that determines which M conversion will be performed</param>
+        /// <param name="stageMode">A value of DiagnosisMode.Clinical or DiagnosisMode.Pathologic that determines which M conversion will be performed</param>
         /// <param name="m_index">Returns the row index of the M value in the table</param>
         /// <param name="m_value">Returns the corresponding display code</param>
         /// <returns>An ErrorCode giving the result of the operation</returns>
@@ -917,7 +917,7 @@ namespace TNM_Staging
             m_index = table.Lookup(m_storage_value, ref m_value);
             if (m_index < 0)
             {
-                if (stageMode == (int)StageMode.CLINICAL) 
+                if (stageMode == (int)DiagnosisMode.Clinical) 
                 { 
                     return ErrorCode.INVALID_CLINICAL_M; 
                 }
@@ -934,7 +934,7 @@ namespace TNM_Staging
         /// </summary>
         /// <param name="dc">The Datacard object containing the input for staging (all of the data for the case)</param>
         /// <param name="schemaIndex">An integer giving the index of the schema to use</param>
-        /// <param name="stagingMode">A value of StageMode.CLINICAL or StageMode.PATHOLOGIC that determines which stage will be calculated</param>
+        /// <param name="stagingMode">A value of DiagnosisMode.Clinical or DiagnosisMode.Pathologic that determines which stage will be calculated</param>
         /// <param name="stageTable">An output parameter returning the stage group table that is found</param>
         /// <returns>An ErrorCode giving the result of the operation</returns>
         private ErrorCode get_stage_table(ref Datacard dc, int schemaIndex, int stagingMode, out TNMTable stageTable)
@@ -943,7 +943,7 @@ namespace TNM_Staging
             {
                 TNMSchema schema = masterSchemaList[schemaIndex];
                 TNMTableRole stageTableRole = TNMTableRole.DERIVED_CLINICAL_STAGE;
-                if (stagingMode == (int)StageMode.PATHOLOGIC)
+                if (stagingMode == (int)DiagnosisMode.Pathologic)
                 {
                     stageTableRole = TNMTableRole.DERIVED_PATHOLOGIC_STAGE;
                 }
@@ -1003,7 +1003,7 @@ namespace TNM_Staging
         /// </summary>
         /// <param name="dc">The Datacard object containing the input for staging (all of the data for the case)</param>
         /// <param name="schemaIndex">An integer giving the index of the schema to use</param>
-        /// <param name="stagingMode">A value of StageMode.CLINICAL or StageMode.PATHOLOGIC that determines which stage will be calculated</param>
+        /// <param name="stagingMode">A value of DiagnosisMode.Clinical or DiagnosisMode.Pathologic that determines which stage will be calculated</param>
         /// <param name="stageTable">An output parameter returning the stage group table that is found</param>
         /// <param name="stageUnknown">A boolean reference that is set to true if the age is unknown</param>
         /// <returns>An ErrorCode giving the result of the operation</returns>
@@ -1011,7 +1011,7 @@ namespace TNM_Staging
         {
             TNMSchema schema = masterSchemaList[schemaIndex];
             TNMTableRole stageType = TNMTableRole.DERIVED_CLINICAL_STAGE;
-            if (stagingMode == (int)StageMode.PATHOLOGIC)
+            if (stagingMode == (int)DiagnosisMode.Pathologic)
             {
                 stageType = TNMTableRole.DERIVED_PATHOLOGIC_STAGE;
             }
@@ -1090,7 +1090,7 @@ namespace TNM_Staging
         /// <param name="dc">The Datacard object containing the input for staging (all of the data for the case)</param>
         /// <param name="schemaIndex">An integer giving the index of the schema to use</param>
         /// <param name="stageTable">The stage group determination table to use</param>
-        /// <param name="stageMode">A value of StageMode.CLINICAL or StageMode.PATHOLOGIC that determines which stage will be calculated</param>
+        /// <param name="stageMode">A value of DiagnosisMode.Clinical or DiagnosisMode.Pathologic that determines which stage will be calculated</param>
         /// <param name="t_value">The "user-friendly" T value used as input for determining the stage group</param>
         /// <param name="n_value">The "user-firendly" N value used as input for determining the stage group</param>
         /// <param name="m_value">The "user-firendly" M value used as input for determining the stage group</param>
@@ -1166,7 +1166,7 @@ namespace TNM_Staging
                 if ((int)tindex >= (int)DataElement.S_VALUE)
                 {   // Intermediate stage derivation variables
                     // Clinical staging for the Testis schema always uses "SX" for the S value
-                    if (schema.ID == "Testis" && stageMode == (int)StageMode.CLINICAL && tindex == DataElement.S_VALUE)
+                    if (schema.ID == "Testis" && stageMode == (int)DiagnosisMode.Clinical && tindex == DataElement.S_VALUE)
                     {
                         inputs.Add("SX");
                         continue;
@@ -1225,7 +1225,7 @@ namespace TNM_Staging
 
             if (error == ErrorCode.OK)
             {
-                if (stageMode == (int)StageMode.CLINICAL)
+                if (stageMode == (int)DiagnosisMode.Clinical)
                 {
                     dc.derived_clinical_stage = code_value;
                 }
