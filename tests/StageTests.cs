@@ -8,7 +8,7 @@ namespace TNM_Staging.Tests
 {
     public class StageTests
     {
-        static readonly TNM_Stage stage = new TNM_Stage();
+        internal static readonly TNM_Stage stage = new TNM_Stage();
 
         // Offsets of the fields that PopulateDatacardFromBuffer reads, with a distinct value each.
         static readonly (DataElement element, int offset, string value)[] fields =
@@ -32,7 +32,7 @@ namespace TNM_Staging.Tests
             return new string(record).TrimEnd();
         }
 
-        static Datacard Case(string site, string hist, string grade, string age, string t, string n, string m, string pt, string pn, string pm)
+        internal static Datacard Case(string site, string hist, string grade, string age, string t, string n, string m, string pt, string pn, string pm)
         {
             Datacard dc = new Datacard();
             stage.PopulateDatacardFromBuffer(ref dc, "");
@@ -42,22 +42,13 @@ namespace TNM_Staging.Tests
         }
 
         // Stages the case and reads the derived groups back from the record.
-        static (ErrorCode error, string clin, ErrorCode clinError, string path, ErrorCode pathError) Stage(Datacard dc)
+        internal static (ErrorCode error, string clin, ErrorCode clinError, string path, ErrorCode pathError) Stage(Datacard dc)
         {
             ErrorCode clinError = ErrorCode.OK, pathError = ErrorCode.OK;
             ErrorCode error = stage.CalculateStage(ref dc, ref clinError, ref pathError);
             string record = "";
             Assert.Equal(ErrorCode.OK, stage.PopulateBufferFromDatacard(dc, ref record));
             return (error, record.Substring(895, 4).Trim(), clinError, record.Substring(899, 4).Trim(), pathError);
-        }
-
-        static string SchemaOf(Datacard dc)
-        {
-            int number = -1;
-            DataElement required = DataElement.NONE;
-            ErrorCode error = stage.GetSchemaNumber(ref dc, ref number, ref required);
-            TNMSchema schema = null;
-            return error == ErrorCode.OK && stage.GetSchema(number, ref schema) == ErrorCode.OK ? schema.ID : error.ToString();
         }
 
         [Fact]
