@@ -28,6 +28,9 @@ namespace TNM_Staging.Tests
         [InlineData("C402", "9180", "3", "030", "c1", "c0", "c0", "p2", "p0", "c0", "Bone", "2A", "2B")]
         [InlineData("C739", "8345", "2", "030", "c3", "c1A", "c0", "p3", "p0", "c0", "ThyroidMedullary", "3", "3")]
         [InlineData("C739", "8021", "4", "070", "c4A", "c0", "c0", "p4B", "p0", "p1", "ThyroidAnaplastic", "4A", "4C")]
+        [InlineData("C504", "8500", "2", "050", "c2", "c1", "c0", "p1MI", "p1MI", "c0I+", "Breast", "2B", "1B")]
+        [InlineData("C343", "8140", "2", "070", "cX", "c0", "c0", "p1A", "p0", "c0", "Lung", "OC", "1A")]
+        [InlineData("C187", "8140", "2", "070", "c4", "c2", "c0", "p3", "p1A", "c0", "ColonRectum", "3", "3B")]
         public void StagesACaseOfEachSchema(string site, string hist, string grade, string age, string t, string n, string m,
             string pt, string pn, string pm, string schema, string clin, string path)
         {
@@ -110,7 +113,7 @@ namespace TNM_Staging.Tests
         [Fact]
         public void BrowsesSchemasTablesAndRequiredItems()
         {
-            Assert.Equal(6, stage.GetNumberOfSchemas());
+            Assert.Equal(9, stage.GetNumberOfSchemas());
             Assert.Equal(-1, stage.GetSchemaNumberBySchemaIdentifier(SchemaIdentifier.Stomach));
             TNMSchema schema = null;
             Assert.Equal(ErrorCode.SCHEMA_INDEX_OUT_OF_BOUNDS, stage.GetSchemaBySchemaIdentifier(SchemaIdentifier.Stomach, ref schema));
