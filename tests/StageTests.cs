@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using TNM_Staging;
 using Xunit;
@@ -21,16 +20,6 @@ namespace TNM_Staging.Tests
             (DataElement.CLINICAL_M, 965, "c0"), (DataElement.CLINICAL_STAGE_GRP, 969, "1A"), (DataElement.TNM_CLIN_DESCRIPTOR, 973, "0"),
             (DataElement.SSF1, 1002, "010"), (DataElement.SSF13, 1038, "130"), (DataElement.SSF25, 1074, "988"),
         };
-
-        static string Record((DataElement element, int offset, string value)[] items)
-        {
-            char[] record = new string(' ', 1100).ToCharArray();
-            foreach (var item in items)
-            {
-                item.value.CopyTo(0, record, item.offset, item.value.Length);
-            }
-            return new string(record).TrimEnd();
-        }
 
         internal static Datacard Case(string site, string hist, string grade, string age, string t, string n, string m, string pt, string pn, string pm)
         {
@@ -61,7 +50,12 @@ namespace TNM_Staging.Tests
         [Fact]
         public void ReadsAndWritesEveryRecordField()
         {
-            string line = Record(fields);
+            char[] chars = new string(' ', 1100).ToCharArray();
+            foreach (var field in fields)
+            {
+                field.value.CopyTo(0, chars, field.offset, field.value.Length);
+            }
+            string line = new string(chars).TrimEnd();
             Datacard dc = new Datacard();
             Assert.Equal(ErrorCode.OK, stage.PopulateDatacardFromBuffer(ref dc, line));
             foreach (var field in fields)
