@@ -181,14 +181,13 @@ namespace TNM_Staging {
 
         ///////////////////////////////////  Serialization Methods
 
-        // Schema save
+        // Schema save; a failure to create the directory or to write throws to the caller
         public void Save(string fileName) {
             DataContractSerializer s = new DataContractSerializer(typeof(TNMSchema));
             // first, create the directory if it doesn't exist...
+            // A bare file name has no directory part and is saved in the current directory.
             string dir = Path.GetDirectoryName(fileName);
-            // If the directory cannot be created, Save returns without writing and without telling
-            // the caller.
-            try { if (!Directory.Exists(dir)) { Directory.CreateDirectory(dir); } } catch (Exception) { return; }
+            if (!String.IsNullOrEmpty(dir) && !Directory.Exists(dir)) { Directory.CreateDirectory(dir); }
 
             XmlWriterSettings xmlSettings = new XmlWriterSettings();
             xmlSettings.Indent = true;
@@ -196,11 +195,7 @@ namespace TNM_Staging {
             // survive the round trip unchanged.
             xmlSettings.NewLineHandling = System.Xml.NewLineHandling.Entitize;
 
-            try {
-                // Any failure while writing is swallowed. The caller cannot tell whether the file
-                // was saved.
-                using (XmlWriter w = XmlWriter.Create(fileName, xmlSettings))  { s.WriteObject(w, this);  }
-            } catch (Exception) { return; }
+            using (XmlWriter w = XmlWriter.Create(fileName, xmlSettings))  { s.WriteObject(w, this);  }
         }
 
         // Schema load
@@ -210,7 +205,7 @@ namespace TNM_Staging {
             if (String.IsNullOrEmpty(fileName) || !File.Exists(fileName)) { return null; }
             DataContractSerializer s = new DataContractSerializer(typeof(TNMSchema));
             try {
-                using (FileStream f = new FileStream(fileName, FileMode.Open)) {
+                using (FileStream f = new FileStream(fileName, FileMode.Open, FileAccess.Read)) {
                     // Default reader quotas apply, so very large documents may fail to load. That
                     // failure then returns null.
                     XmlDictionaryReader dicR = XmlDictionaryReader.CreateTextReader(f, new XmlDictionaryReaderQuotas());

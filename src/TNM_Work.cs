@@ -37,38 +37,32 @@ namespace TNM_Staging
             {
                 schemaFileNames.Add(schema.FileName());
             }
-            try
+            // Schema files always go in a "Schemas" folder beside the work file, so a relative
+            // or bare fileName resolves that folder against the current directory.
+            string dirName = Path.GetDirectoryName(fileName);
+            dirName = Path.Combine(dirName, "Schemas");
+            // Schemas are written before the work file, and an exception from any of them
+            // skips the rest, including the work file, and goes to the caller.
+            foreach (TNMSchema schema in schemaList)
             {
-                // Schema files always go in a "Schemas" folder beside the work file, so a relative
-                // or bare fileName resolves that folder against the current directory.
-                string dirName = Path.GetDirectoryName(fileName);
-                dirName = Path.Combine(dirName, "Schemas");
-                // Schemas are written before the work file, and an exception from any of them
-                // skips the rest, including the work file.
-                foreach (TNMSchema schema in schemaList)
-                {
-                    string fName = Path.Combine(dirName, schema.FileName());
-                    schema.Save(fName);
-                }
-
-                DataContractSerializer serializer = new DataContractSerializer(typeof(TNM_Work));
-
-                string dir = Path.GetDirectoryName(fileName);
-                // This only creates the work file's folder; the schema saves above run before it.
-                if (!Directory.Exists(dir))
-                {
-                    Directory.CreateDirectory(dir);
-                }
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Indent = true;
-
-                using (XmlWriter writer = XmlWriter.Create(fileName, settings))
-                {
-                    serializer.WriteObject(writer, this);
-                }
+                string fName = Path.Combine(dirName, schema.FileName());
+                schema.Save(fName);
             }
-            catch (Exception)
+
+            DataContractSerializer serializer = new DataContractSerializer(typeof(TNM_Work));
+
+            string dir = Path.GetDirectoryName(fileName);
+            // This only creates the work file's folder; the schema saves above run before it.
+            if (!String.IsNullOrEmpty(dir) && !Directory.Exists(dir))
             {
+                Directory.CreateDirectory(dir);
+            }
+            XmlWriterSettings settings = new XmlWriterSettings();
+            settings.Indent = true;
+
+            using (XmlWriter writer = XmlWriter.Create(fileName, settings))
+            {
+                serializer.WriteObject(writer, this);
             }
         }
 
@@ -86,7 +80,7 @@ namespace TNM_Staging
 
             try
             {
-                using (FileStream fs = new FileStream(fileName, FileMode.Open))
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     // Default quotas cap things such as string and array lengths, so a very large
                     // work file can fail to read and yield null.

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -159,6 +160,29 @@ namespace TNM_Staging.Tests
             TNM_Work reloaded = TNM_Work.Load(work.fileName);
             Assert.True(File.Exists(Path.Combine(dir, "Schemas", "Testis.txt")));
             Assert.Equal("Testis", reloaded.schemaList.Single().ID);
+
+            // A save that cannot write tells the caller.
+            Assert.ThrowsAny<IOException>(() => testis.Save(Path.Combine(work.fileName, "testis.xml")));
+            Assert.ThrowsAny<UnauthorizedAccessException>(() => testis.Save(dir));
+            work.fileName = Path.Combine(dir, "Schemas");
+            Assert.ThrowsAny<UnauthorizedAccessException>(() => work.Save());
+
+            // A bare file name saves in the current directory.
+            string current = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            try
+            {
+                testis.Save("bare.xml");
+                Assert.Equal("Testis", TNMSchema.Load(Path.Combine(dir, "bare.xml")).ID);
+                work.fileName = "work.xml";
+                File.Delete(Path.Combine(dir, "work.xml"));
+                work.Save();
+                Assert.Equal("Testis", TNM_Work.Load("work.xml").schemaList.Single().ID);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(current);
+            }
             Directory.Delete(dir, true);
         }
     }
