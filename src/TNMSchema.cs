@@ -62,13 +62,9 @@ namespace TNM_Staging {
             Tables = new List<TNMTable>();
             foreach (TNMTable t in copySchema.Tables) { Tables.Add(new TNMTable(t)); }
             IntermediateVarMap = new Dictionary<DataElement, TNMTableRole>();
-            // TryGetValue always succeeds here because the loop walks the source's own keys. The
-            // NONE default is never kept. The keys and values are enums, so the copy shares
-            // nothing with the source.
+            // The keys and values are enums, so the copy shares nothing with the source.
             foreach (DataElement e in copySchema.IntermediateVarMap.Keys) {
-                TNMTableRole temp = TNMTableRole.NONE;
-                copySchema.IntermediateVarMap.TryGetValue(e,out temp);
-                IntermediateVarMap.Add(e,temp);
+                IntermediateVarMap.Add(e,copySchema.IntermediateVarMap[e]);
             }
             requiredDataElementsForSchemaSelection = new List<DataElement>();
             foreach (DataElement e in copySchema.requiredDataElementsForSchemaSelection) { requiredDataElementsForSchemaSelection.Add(e); }
@@ -100,9 +96,9 @@ namespace TNM_Staging {
             List<DataElement> result = new List<DataElement>();
             for (int i = 0; i < Tables.Count; i++) {
                 TNMTableRole role = Tables[i].Role;
-                // Roles whose integer values lie in 8..32 inclusive are the ones treated here as
-                // SSF tables. Renumbering TNMTableRole changes which tables are counted.
-                if ((int)role >= 8 && (int)role <= 32) {
+                // Roles from SSF1 to SSF25 inclusive are the ones treated here as SSF tables. This
+                // depends on the declared order of TNMTableRole.
+                if (role >= TNMTableRole.SSF1 && role <= TNMTableRole.SSF25) {
                     DataElement element = GlobalData.TableRoleToDataElement(role);
                     // SSF25 is never listed. Neither is any element already required for schema
                     // selection, because that element is gathered elsewhere.
@@ -121,10 +117,10 @@ namespace TNM_Staging {
                 if (role == TNMTableRole.DERIVED_CLINICAL_STAGE || role == TNMTableRole.DERIVED_PATHOLOGIC_STAGE || role == TNMTableRole.EXTRA) {
                     for (int j = 0; j < table.NumColumns(); j++) {
                         TNMTableColumn tableColumn = table.Columns[j];
-                        // Only column index variables with integer values 33..40 qualify, minus
+                        // Only column index variables from PRIMARY_SITE to SEX qualify, minus
                         // primary site and ICD-O-3 histology. The result.Contains check keeps each
                         // element only once even when several tables use it.
-                        if ((int)tableColumn.IndexVar >= 33 && (int)tableColumn.IndexVar <= 40 && tableColumn.IndexVar != DataElement.PRIMARY_SITE && 
+                        if (tableColumn.IndexVar >= DataElement.PRIMARY_SITE && tableColumn.IndexVar <= DataElement.SEX && tableColumn.IndexVar != DataElement.PRIMARY_SITE && 
                                         tableColumn.IndexVar != DataElement.HIST_ICD_O_3 && !requiredDataElementsForSchemaSelection.Contains(tableColumn.IndexVar) &&
                                         !result.Contains(tableColumn.IndexVar)) {
                             result.Add(tableColumn.IndexVar);
@@ -216,12 +212,12 @@ namespace TNM_Staging {
                         // The intermediate-variable map is rebuilt from the SSF-range tables and
                         // EXTRA tables. It relies on OnDeserialized having already replaced the
                         // null map.
-                        if (((int)table.Role >= 8 && (int)table.Role <= 32) || table.Role == TNMTableRole.EXTRA) {
+                        if ((table.Role >= TNMTableRole.SSF1 && table.Role <= TNMTableRole.SSF25) || table.Role == TNMTableRole.EXTRA) {
                             foreach (TNMTableColumn column in table.Columns) {
-                                // Only index variables with integer value 46 or above count as
-                                // intermediate vars. The first table that uses a variable sets its
-                                // role, and later tables do not overwrite it.
-                                if ((int)column.IndexVar >= 46 && !loadedSchema.IntermediateVarMap.ContainsKey(column.IndexVar)) {
+                                // Only index variables from B_VALUE on count as intermediate
+                                // vars. The first table that uses a variable sets its role, and
+                                // later tables do not overwrite it.
+                                if (column.IndexVar >= DataElement.B_VALUE && !loadedSchema.IntermediateVarMap.ContainsKey(column.IndexVar)) {
                                     loadedSchema.IntermediateVarMap.Add(column.IndexVar,table.Role);
                                 }
                             }
