@@ -74,14 +74,14 @@ namespace TNM_Staging
                         // Only tables whose role lies in the SSF1..SSF25 range, or is EXTRA, can
                         // supply intermediate variables. This depends on the declared order of
                         // TNMTableRole.
-                        if ((int)table.Role >= (int)TNMTableRole.SSF1 && (int)table.Role <= (int)TNMTableRole.SSF25 || table.Role == TNMTableRole.EXTRA)
+                        if (table.Role >= TNMTableRole.SSF1 && table.Role <= TNMTableRole.SSF25 || table.Role == TNMTableRole.EXTRA)
                         {
                             foreach (TNMTableColumn column in table.Columns)
                             {
                                 // An intermediate variable is tied to the first qualifying table
                                 // that indexes it. The ContainsKey check keeps a second table from
                                 // making Add throw on a duplicate key.
-                                if ((int)column.IndexVar >= (int)DataElement.S_VALUE && !schema.IntermediateVarMap.ContainsKey(column.IndexVar))
+                                if (column.IndexVar >= DataElement.S_VALUE && !schema.IntermediateVarMap.ContainsKey(column.IndexVar))
                                 {
                                     schema.IntermediateVarMap.Add(column.IndexVar, table.Role);
                                 }
@@ -657,12 +657,12 @@ namespace TNM_Staging
                 // All three codes are looked up before any result is checked. Table-not-found
                 // takes priority in T, N, M order, while invalid codes are judged later against
                 // the stage table's columns.
-                ErrorCode tableError = get_t_code(t, schemaNumber, t_tableIndex, stageMode, out t_index, out t_value);
+                ErrorCode tError = get_t_code(t, schemaNumber, t_tableIndex, stageMode, out t_index, out t_value);
                 ErrorCode nError = get_n_code(n, schemaNumber, n_tableIndex, stageMode, out n_index, out n_value);
                 ErrorCode mError = get_m_code(m, schemaNumber, m_tableIndex, stageMode, out m_index, out m_value);
-                if (tableError == ErrorCode.CLINICAL_T_TABLE_NOT_FOUND || tableError == ErrorCode.PATHOLOGIC_T_TABLE_NOT_FOUND)
+                if (tError == ErrorCode.CLINICAL_T_TABLE_NOT_FOUND || tError == ErrorCode.PATHOLOGIC_T_TABLE_NOT_FOUND)
                 {
-                    return tableError;
+                    return tError;
                 }
                 if (nError == ErrorCode.CLINICAL_N_TABLE_NOT_FOUND || nError == ErrorCode.PATHOLOGIC_N_TABLE_NOT_FOUND)
                 {
@@ -680,8 +680,7 @@ namespace TNM_Staging
                 if (schema.ID == "ThyroidPapFollic" || schema.ID == "ThyroidMedullary" || schema.ID == "ThyroidAnaplastic")
                 {
                     int age = 0;
-                    string age_str = dc.age;
-                    int.TryParse(age_str, out age);
+                    int.TryParse(dc.age, out age);
                     if (age == 999)
                     {   // unknown age
                         if (stageMode == (int)DiagnosisMode.Clinical)
@@ -728,13 +727,13 @@ namespace TNM_Staging
 
                 // An invalid T is returned only if the stage table uses T and a T was supplied. An
                 // empty T goes on to the lookup and comes back as STAGING_ELEMENT_MISSING.
-                if (tableError == ErrorCode.INVALID_CLINICAL_T || tableError == ErrorCode.INVALID_PATHOLOGIC_T)
+                if (tError == ErrorCode.INVALID_CLINICAL_T || tError == ErrorCode.INVALID_PATHOLOGIC_T)
                 {
                     if (columns.Contains(DataElement.CLINICAL_T) || columns.Contains(DataElement.PATHOLOGIC_T))
                     {
                         if (t != "")
                         {
-                            return tableError;
+                            return tError;
                         }
                     }
                 }
@@ -1020,9 +1019,8 @@ namespace TNM_Staging
             stageTable = null;
             if (schema.ID == "ThyroidPapFollic")
             {
-                string ageStr = dc.age;
                 int age = 0;
-                if (int.TryParse(ageStr, out age))
+                if (int.TryParse(dc.age, out age))
                 {
                     // Ages 0 to 44 use the LT45 tables. For example, age "044" maps to LT45 and
                     // "045" maps to GE45. 999 is unknown, while a negative age also falls under
@@ -1105,18 +1103,18 @@ namespace TNM_Staging
             stage_value = "";
             foreach (TNMTableColumn col in stageTable.Columns)
             {
-                DataElement tindex = col.IndexVar;
-                if (tindex == DataElement.CLINICAL_T || tindex == DataElement.PATHOLOGIC_T)
+                DataElement indexVar = col.IndexVar;
+                if (indexVar == DataElement.CLINICAL_T || indexVar == DataElement.PATHOLOGIC_T)
                 {
                     inputs.Add(t_value);
                     continue;
                 }
-                if (tindex == DataElement.CLINICAL_N || tindex == DataElement.PATHOLOGIC_N)
+                if (indexVar == DataElement.CLINICAL_N || indexVar == DataElement.PATHOLOGIC_N)
                 {
                     inputs.Add(n_value);
                     continue;
                 }
-                if (tindex == DataElement.CLINICAL_M || tindex == DataElement.PATHOLOGIC_M)
+                if (indexVar == DataElement.CLINICAL_M || indexVar == DataElement.PATHOLOGIC_M)
                 {
                     inputs.Add(m_value);
                     continue;
@@ -1124,18 +1122,18 @@ namespace TNM_Staging
                 // A site-specific factor is passed as its raw record value when its own table
                 // accepts it, and as "" otherwise. If the schema has no table for it, nothing is
                 // added and the input list ends up shorter than the column list.
-                if (tindex >= DataElement.SSF1 && tindex <= DataElement.SSF25)
+                if (indexVar >= DataElement.SSF1 && indexVar <= DataElement.SSF25)
                 {
-                    TNMTableRole role = GlobalData.DataElementToTableRole(tindex);
+                    TNMTableRole role = GlobalData.DataElementToTableRole(indexVar);
                     TNMTable table = schema.GetTableByRole(role);
                     if (table != null)
                     {
                         string value = "";
-                        string substrt = dc.GetDatacardValue(tindex);
-                        int idx = table.Lookup(substrt, ref value);
+                        string ssf_value = dc.GetDatacardValue(indexVar);
+                        int idx = table.Lookup(ssf_value, ref value);
                         if (idx >= 0)
                         {
-                            inputs.Add(substrt);
+                            inputs.Add(ssf_value);
                         }
                         else
                         {
@@ -1146,10 +1144,10 @@ namespace TNM_Staging
                 }
                 // This range relies on PRIMARY_SITE..AGE in DataElement containing exactly the
                 // seven cases below. Values are passed untrimmed.
-                if (tindex >= DataElement.PRIMARY_SITE && tindex <= DataElement.AGE)
+                if (indexVar >= DataElement.PRIMARY_SITE && indexVar <= DataElement.AGE)
                 {
                     string v = "";
-                    switch (tindex)
+                    switch (indexVar)
                     {
                         case DataElement.PRIMARY_SITE: v = dc.site; break;
                         case DataElement.HIST_ICD_O_3: v = dc.histology; break;
@@ -1163,10 +1161,10 @@ namespace TNM_Staging
                     continue;
                 }
                 // Intermediate variables are found through the role map built in the constructor.
-                if ((int)tindex >= (int)DataElement.S_VALUE)
+                if (indexVar >= DataElement.S_VALUE)
                 {   // Intermediate stage derivation variables
                     // Clinical staging for the Testis schema always uses "SX" for the S value
-                    if (schema.ID == "Testis" && stageMode == (int)DiagnosisMode.Clinical && tindex == DataElement.S_VALUE)
+                    if (schema.ID == "Testis" && stageMode == (int)DiagnosisMode.Clinical && indexVar == DataElement.S_VALUE)
                     {
                         inputs.Add("SX");
                         continue;
@@ -1176,7 +1174,7 @@ namespace TNM_Staging
                     // If the variable is not in the map, "" is passed, which later reads as a
                     // missing element.
                     TNMTableRole intermediateVarRole = TNMTableRole.NONE;
-                    if (schema.IntermediateVarMap.TryGetValue(tindex, out intermediateVarRole))
+                    if (schema.IntermediateVarMap.TryGetValue(indexVar, out intermediateVarRole))
                     {
                         TNMTable table = schema.GetTableByRole(intermediateVarRole);
                         // Only Code and StageD tables gather inputs from the record: every
@@ -1372,7 +1370,7 @@ namespace TNM_Staging
                     return ErrorCode.HISTOLOGY_NOT_VALID;
                 }
 
-                string substriptor = "";    // The SSF25, Sex, SSF10 or Grade value, depending on which schema is to be used
+                string discriminator = "";    // The SSF25, Sex, SSF10 or Grade value, depending on which schema is to be used
                 List<string> list = new List<string>();
                 DataElement required_element = DataElement.NONE;
                 ErrorCode retval = ErrorCode.SCHEMA_NOT_APPLICABLE;
@@ -1412,7 +1410,7 @@ namespace TNM_Staging
                         if (s.requiredDataElementsForSchemaSelection.Count == 0)
                         {
                             required_element = DataElement.NONE;
-                            substriptor = "";
+                            discriminator = "";
                         }
                         else
                         {
@@ -1422,25 +1420,25 @@ namespace TNM_Staging
                             if (incomingSchemaDE == DataElement.SSF25)
                             {
                                 required_element = DataElement.SSF25;
-                                substriptor = dc.ssf25;
+                                discriminator = dc.ssf25;
                             }
                             else if (incomingSchemaDE == DataElement.SEX)
                             {
                                 required_element = DataElement.SEX;
-                                substriptor = dc.sex;
+                                discriminator = dc.sex;
                             }
                             else if (incomingSchemaDE == DataElement.SSF10)
                             {
                                 required_element = DataElement.SSF10;
-                                substriptor = dc.ssf10;
+                                discriminator = dc.ssf10;
                             }
                             else if (incomingSchemaDE == DataElement.GRADE)
                             {
                                 required_element = DataElement.GRADE;
-                                substriptor = dc.grade;
+                                discriminator = dc.grade;
                             }
                         }
-                        substriptor = substriptor.Trim();
+                        discriminator = discriminator.Trim();
                         for (int i = 0; i < s.Definition.Count; ++i)
                         {
                             // schemaNumber is set even when no definition matches, so on a non-OK
@@ -1457,16 +1455,16 @@ namespace TNM_Staging
 
                                 // Discriminators are compared with the trimmed record value, so a
                                 // blank field matches only an empty discriminator.
-                                if (s.Definition[i].discriminators.Count == 0 || s.Definition[i].discriminators.Contains(substriptor))
+                                if (s.Definition[i].discriminators.Count == 0 || s.Definition[i].discriminators.Contains(discriminator))
                                 {   // The schema has no SSF25/Sex/Grade discriminators, or it has them and one of them matches our data
                                     if (s.Definition[i].notApplicable)
-                                    {   // This combination of histology/site/substriptor is marked "Not Applicable"   
+                                    {   // This combination of histology/site/discriminator is marked "Not Applicable"   
                                         // For the two thyroid schemas, a not-applicable row hit
                                         // with value 5, 6, 7 or 8 stops the search as
                                         // discriminator-required.
                                         if (s.ID == "ThyroidPapFollic" || s.ID == "ThyroidMedullary")   // only for thyroid schemas
                                         {
-                                            if (substriptor == "5" || substriptor == "6" || substriptor == "7" || substriptor == "8")
+                                            if (discriminator == "5" || discriminator == "6" || discriminator == "7" || discriminator == "8")
                                             {
                                                 return ErrorCode.SCHEMA_DISCRIMINATOR_REQUIRED;
                                             }
@@ -1519,13 +1517,12 @@ namespace TNM_Staging
         /// <returns>An ErrorCode giving the result of the operation</returns>
         public ErrorCode GetSchemaName(int schemaNumber, ref string schemaName)
         {
-            ErrorCode retval = ErrorCode.OK;
             if (schemaNumber < 0 || schemaNumber >= masterSchemaList.Count)
             {
                 return ErrorCode.SCHEMA_INDEX_OUT_OF_BOUNDS;
             }
             schemaName = masterSchemaList[schemaNumber].Title;
-            return retval;
+            return ErrorCode.OK;
         }
 
         /// <summary>
@@ -1535,10 +1532,7 @@ namespace TNM_Staging
         /// <returns>An integer representing the index of the schema with the given ID</returns>
         public int GetSchemaNumberBySchemaIdentifier(SchemaIdentifier id)
         {
-            int schemaNumber = -1;
-            string strId = id.ToString();
-            schemaNumber = GetSchemaNumber(strId);
-            return schemaNumber;
+            return GetSchemaNumber(id.ToString());
         }
 
         /// <summary>
@@ -1616,13 +1610,12 @@ namespace TNM_Staging
         /// <returns>An ErrorCode giving the result of the operation</returns>
         public ErrorCode GetNumberOfTables(int schemaNumber, ref int numTables)
         {
-            ErrorCode retval = ErrorCode.OK;
             if (schemaNumber < 0 || schemaNumber >= masterSchemaList.Count)
             {
                 return ErrorCode.SCHEMA_INDEX_OUT_OF_BOUNDS;
             }
             numTables = masterSchemaList[schemaNumber].Tables.Count;
-            return retval;
+            return ErrorCode.OK;
         }
 
         /// <summary>
@@ -1634,7 +1627,6 @@ namespace TNM_Staging
         /// <returns>An ErrorCode giving the result of the operation</returns>
         public ErrorCode GetTable(int schemaNumber, int tableNumber, ref TNMTable table)
         {
-            ErrorCode retval = ErrorCode.OK;
             if (schemaNumber < 0 || schemaNumber >= masterSchemaList.Count)
             {
                 return ErrorCode.SCHEMA_INDEX_OUT_OF_BOUNDS;
@@ -1646,7 +1638,7 @@ namespace TNM_Staging
             }
             // Callers receive a new TNMTable built from the stored one.
             table = new TNMTable(s.Tables[tableNumber]);
-            return retval;
+            return ErrorCode.OK;
         }
 
         /// <summary>
@@ -1687,7 +1679,6 @@ namespace TNM_Staging
         /// <returns>An ErrorCode giving the result of the operation</returns>
         public ErrorCode GetTableByRole(int schemaNumber, TNMTableRole tableRole, ref TNMTable table)
         {
-            ErrorCode retval = ErrorCode.OK;
             if (schemaNumber < 0 || schemaNumber >= masterSchemaList.Count)
             {
                 return ErrorCode.SCHEMA_INDEX_OUT_OF_BOUNDS;
@@ -1699,7 +1690,7 @@ namespace TNM_Staging
                 return ErrorCode.TABLE_NOT_FOUND;
             }
             table = new TNMTable(t);
-            return retval;
+            return ErrorCode.OK;
         }
 
         /// <summary>
@@ -1711,7 +1702,6 @@ namespace TNM_Staging
         /// <returns>An ErrorCode giving the result of the operation</returns>
         private ErrorCode GetTable(string schemaName, string tableName, ref TNMTable table)
         {
-            ErrorCode retval = ErrorCode.OK;
             TNMSchema schema = null;
             foreach (TNMSchema s in masterSchemaList)
             {
@@ -1737,7 +1727,7 @@ namespace TNM_Staging
             {
                 return ErrorCode.TABLE_INDEX_OUT_OF_BOUNDS;
             }
-            return retval;
+            return ErrorCode.OK;
         }
 
         /// <summary>
